@@ -266,8 +266,7 @@ public class Player : MonoBehaviour
         
         KeyCode currentKeyCode = KeyCode.None;
 
-        // On controller mode no key is assigned, so currentKeyCode stays None and this path reads
-        // no interaction input.
+        // On controller mode no key is assigned: the action button is read instead.
         if (!controllerMode)
             switch (playerId)
             {
@@ -287,11 +286,11 @@ public class Player : MonoBehaviour
                     break;
             }
 
-        playerHoldingThisFrame = Input.GetKey(currentKeyCode);
+        playerHoldingThisFrame = controllerMode ? Input.GetButton(localActionButton) : Input.GetKey(currentKeyCode);
         
         // An interaction area takes priority: cargo is only thrown when nothing is targeted. A
         // hooked minigame receives every press regardless.
-        if (Input.GetKeyDown(currentKeyCode))
+        if (controllerMode ? Input.GetButtonDown(localActionButton) : Input.GetKeyDown(currentKeyCode))
         {
             //First: interact with the area.
             if (currentTargetInteraction != null)

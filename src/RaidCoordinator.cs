@@ -23,9 +23,8 @@ public class RaidCoordinator : MonoBehaviour
         for (int x = 0; x < _n; x++)
         {
             Vector2 spawnPoint = new Vector2(Random.Range(spawnSquareTopLeft.x, spawnSquareBottomRight.x), Random.Range(spawnSquareTopLeft.y, spawnSquareBottomRight.y));
-            // Each Raider also adds itself to activeRaiders in its own Start, so a raider spawned
-            // here appears in the list twice.
-            activeRaiders.Add(Instantiate(raiderPrefab, spawnPoint, Quaternion.identity));
+            // Each Raider adds itself to activeRaiders in its own Start.
+            Instantiate(raiderPrefab, spawnPoint, Quaternion.identity);
         }
     }
 
