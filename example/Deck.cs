@@ -28,7 +28,7 @@ public static class Deck
 
     public static void Run(float _seconds)
     {
-        for (float t = 0; t < _seconds - frameTime / 2; t += frameTime) Host.Step(frameTime);
+        for (int i = (int)(_seconds / frameTime + 0.5f); i > 0; i--) Host.Step(frameTime);
     }
 
     /// <summary>Presses a key or button for one frame and lets it go the next.</summary>
