@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// An object on deck that the vessel's motion moves.
+/// A loose object on deck, as listed in VesselManager.objectList.
 /// </summary>
 public class PhysicsObject : MonoBehaviour
 {
