@@ -60,11 +60,11 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour { }
 
-    /// <summary>Each frame: v += F/m·dt; v *= 1/(1 + drag·dt); position += v·dt.</summary>
+    /// <summary>Each frame, with a mass of 1: v += F·dt; v *= 1/(1 + drag·dt); position += v·dt.</summary>
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float drag, angularVelocity, mass = 1;
+        public float drag, angularVelocity;
         Vector2 force;
         float torque;
 
@@ -73,8 +73,8 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            velocity = (velocity + force / mass * dt) * (1 / (1 + drag * dt));
-            angularVelocity += torque / mass * dt;
+            velocity = (velocity + force * dt) * (1 / (1 + drag * dt));
+            angularVelocity += torque * dt;
             transform.position += (Vector3)(velocity * dt);
             force = Vector2.zero;
             torque = 0;
