@@ -95,11 +95,11 @@ public class Player : MonoBehaviour
     public void Update()
     {
         // Holding the interact key hides the repair object for this frame.
-        if (playerHoldingThisFrame) repair.gameObject.SetActive(false);
+        repair.gameObject.SetActive(!playerHoldingThisFrame);
         ManageMovement();
         ManageInteractions();
         ManageItemCarrying();
-        if (Input.GetKeyDown(KeyCode.Q))
+        if (afterLife && Input.GetKeyDown(KeyCode.Q))
         {
             SetAfterLife(false);
         }

@@ -56,13 +56,14 @@ public class Raider : MonoBehaviour
         yield return new WaitForSeconds(_check);
         // Reschedules itself every second, so this loop runs for the raider's whole life.
         StartCoroutine(AttackAllowedCheck());
-        if(IsCloseEnough(favSpot, 0.2f)) StartCoroutine(Shake(0.1f, 20));
+        // The jitter is no wider than the spot's 0.2 reach.
+        if(IsCloseEnough(favSpot, 0.2f)) StartCoroutine(Shake(0.1f, 0.2f));
     }
 
     public void Update() {
 
-        //Not moving if reached fav position so it gets cool art animation.
-        if (IsCloseEnough(favSpot, 0.2f)) StartCoroutine(Shake(0.1f, 20));
+        //Not moving if reached fav position below deck so it gets cool art animation.
+        if (!onDeck && IsCloseEnough(favSpot, 0.2f)) return;
 
         switch (state)
         {

@@ -135,6 +135,9 @@ public class JobTests
         Assert.Equal(1, one.localPlayerMaxSpeedMultiplier);
         Assert.True(one.transform.position.x < -0.9f);
         Assert.False(one.repair.activeSelf);
+        Input.Hold(KeyCode.Space, false);
+        Deck.Run(2 * frame);
+        Assert.True(one.repair.activeSelf);
     }
 
     [Fact]
@@ -156,7 +159,9 @@ public class JobTests
 
         body.isVisible = true;
         one.transform.position = new Vector3(5, 5);
+        two.transform.position = new Vector3(1.5f, 0);
         Deck.Press(KeyCode.Q);
+        Assert.Equal(1.5f, two.transform.position.x, 2);
         Assert.False(one.afterLife);
         Assert.True(one.GetComponent<Collider2D>().enabled);
         Assert.Equal(1, body.color.a);
@@ -233,6 +238,13 @@ public class JobTests
         before = Vector3.Distance(raider.transform.position, raider.favSpot);
         Deck.Run(0.5f);
         Assert.Equal(before - Raider.speed * 0.5f, Vector3.Distance(raider.transform.position, raider.favSpot), 2);
+        // At its spot it stays, but for a small jitter.
+        Deck.Run(before / Raider.speed);
+        for (int i = 0; i < 150; i++)
+        {
+            Deck.Run(frame);
+            Assert.True(Vector3.Distance(raider.transform.position, raider.favSpot) < 0.5f);
+        }
     }
 
     [Fact]
