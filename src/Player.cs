@@ -30,7 +30,7 @@ public class Player : MonoBehaviour
     public static float globalPlayerMaxSpeed = 2.4f;
     public static float globalDisabledInputDragMultiplier = 6;
     public static float globalStunedDragMultiplier = 1f;
-    public static int sereio = 1;
+    public static int globalPlayerForceMultiplier = 1;
     public bool inputEnabled = true;
     public bool onDeck = true;
     public int playerId = 1;
@@ -150,17 +150,17 @@ public class Player : MonoBehaviour
                 if (rb.velocity.magnitude < globalPlayerMaxSpeed * localPlayerMaxSpeedMultiplier)
                 {
 
-                    rb.AddForce(moveDirection.normalized * sereio * globalPlayerAcceleration * localPlayerAccelerationMultiplier * itemSpeedMultiplier);
+                    rb.AddForce(moveDirection.normalized * globalPlayerForceMultiplier * globalPlayerAcceleration * localPlayerAccelerationMultiplier * itemSpeedMultiplier);
                     // Drag is zeroed while accelerating so it does not fight the push; it is
                     // restored once input stops.
                     rb.drag = 0;
 
                     //Simple animation part!
-                    bool hitting = moveDirection.x > 0;
-                    SetDirection(hitting);
+                    bool movingRight = moveDirection.x > 0;
+                    SetDirection(movingRight);
                     animator.SetBool("moving", true);
 
-                    if (hitting)
+                    if (movingRight)
                     {
                         // The hand mirrors to the other side when facing right, so the carried
                         // item stays in front of the body.
@@ -188,10 +188,10 @@ public class Player : MonoBehaviour
         if (hookedMinigame != null) hookedMinigame.PlayerAxis(moveDirection);
     }
 
-    public void SetDirection(bool _left) {
+    public void SetDirection(bool _faceRight) {
 
-        headRenderer.flipX = _left;
-        bodyRenderer.flipX = _left;
+        headRenderer.flipX = _faceRight;
+        bodyRenderer.flipX = _faceRight;
 
     }
 
