@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 using UnityEngine;
 
 /// <summary>
@@ -300,7 +299,7 @@ public class Player : MonoBehaviour
             else if (carrying > -1) ThrowCurrentCargo();
 
             //Off: interact with the minigame.
-            if ((bool)hookedMinigame) hookedMinigame.OnPlayerInteract();
+            if (hookedMinigame != null) hookedMinigame.OnPlayerInteract();
 
         }
 
