@@ -34,10 +34,10 @@ public class Raider : MonoBehaviour
                 // Starts a duel only with a living, collidable player, and lines the raider up on
                 // the player's x-axis.
                 fightingMinigame.OnMiniGameStart(go);
-                Vector3 aaa = other.gameObject.transform.position;
-                aaa.x = transform.position.x;
-                aaa.z = transform.position.z;
-                transform.position = aaa;
+                Vector3 alignedPosition = other.gameObject.transform.position;
+                alignedPosition.x = transform.position.x;
+                alignedPosition.z = transform.position.z;
+                transform.position = alignedPosition;
             }
 
         }
