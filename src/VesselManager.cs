@@ -57,7 +57,7 @@ public class VesselManager : MonoBehaviour
         {
             // With no holes, water drains at 1/13 per second, so a full level empties in about 13
             // s.
-            floodLevel -= (Time.deltaTime * 1) / 13;
+            floodLevel -= Time.deltaTime / 13;
         }
 
         if (floodLevel < 1)
